@@ -1,0 +1,2 @@
+@echo off
+start "" "%~dp0Flip Clock.scr" /c
