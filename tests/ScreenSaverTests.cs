@@ -62,10 +62,11 @@ public class ScreenSaverTests
     public void TheQuoteStaysForAnHourAndChangesWithEachHourAndDay()
     {
         DateTime day = new DateTime(2026, 3, 4);
-        string nine = Program.GetHourlyQuote(day.AddHours(9));
-        Assert.Equal(24, Enumerable.Range(0, 24).Select(h => Program.GetHourlyQuote(day.AddHours(h))).Distinct().Count());
-        Assert.Equal(nine, Program.GetHourlyQuote(day.AddHours(9).AddMinutes(59)));
-        Assert.NotEqual(Enumerable.Range(0, 24).Select(h => Program.GetHourlyQuote(day.AddHours(h))), Enumerable.Range(0, 24).Select(h => Program.GetHourlyQuote(day.AddDays(1).AddHours(h))));
+        Func<DateTime, string[]> hours = d => Enumerable.Range(0, 24).Select(h => Program.GetHourlyQuote(d.AddHours(h))).ToArray();
+        string[] today = hours(day);
+        Assert.Equal(24, today.Distinct().Count());
+        Assert.Equal(today[9], Program.GetHourlyQuote(day.AddHours(9).AddMinutes(59)));
+        Assert.NotEqual(today, hours(day.AddDays(1)));
     }
 
     [Fact]
