@@ -51,8 +51,8 @@ internal class Clock : Form {
         p.AddArc(x, y, d, d, 180, 90); p.AddArc(x + w - d, y, d, d, 270, 90); p.AddArc(x + w - d, y + h - d, d, d, 0, 90); p.AddArc(x, y + h - d, d, d, 90, 90); p.CloseFigure(); return p;
     }
     private void DrawValue(Graphics g, string value, Font font, RectangleF box, RectangleF clip, StringFormat fmt, Color color, float hinge, float scale) {
-        var state = g.Save(); g.SetClip(clip, System.Drawing.Drawing2D.CombineMode.Intersect);
-        if (scale < .999f) { g.TranslateTransform(0, -hinge, System.Drawing.Drawing2D.MatrixOrder.Append); g.ScaleTransform(1, scale, System.Drawing.Drawing2D.MatrixOrder.Append); g.TranslateTransform(0, hinge, System.Drawing.Drawing2D.MatrixOrder.Append); }
+        var state = g.Save(); g.SetClip(clip, CombineMode.Intersect);
+        if (scale < .999f) { g.TranslateTransform(0, -hinge, MatrixOrder.Append); g.ScaleTransform(1, scale, MatrixOrder.Append); g.TranslateTransform(0, hinge, MatrixOrder.Append); }
         using (var b = new SolidBrush(color)) g.DrawString(value, font, b, box, fmt); g.Restore(state);
     }
     protected override void OnPaint(PaintEventArgs e) {
@@ -75,7 +75,7 @@ internal class Clock : Form {
         if (hasName) textHeight += nameSize * 2.1f;
         if (Program.ShowQuote) textHeight += quoteSize * 2.8f;
         float slotHeight = Math.Max(1, sh - textHeight); float cell = (Program.Portrait ? Math.Min(sw * .82f, slotHeight / (count * 1.02f)) : Math.Min(sw / (count * 1.24f + (count - 1) * .24f), Math.Min(slotHeight / .95f, sh * .95f))) * Program.Size / 100f; if (cell < 2) return;
-        float height = cell * .95f, gap = cell * .045f; gap = Program.Portrait ? cell * .045f : cell * .24f;
+        float height = cell * .95f, gap = Program.Portrait ? cell * .045f : cell * .24f;
         float totalWidth = Program.Portrait ? cell : count * cell + (count - 1) * gap, totalHeight = Program.Portrait ? count * height + (count - 1) * gap : height;
         float left = (sw - totalWidth) / 2, top = Math.Max(0, (sh - textHeight - totalHeight) / 2);
         using (StringFormat fmt = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, FormatFlags = StringFormatFlags.NoWrap })
@@ -95,7 +95,7 @@ internal class Clock : Form {
                             g.DrawPath(outline, card);
                     }
                     // Measure digits together (not per digit), or glyph-level kerning pad differently and fight centering.
-                    float fitRatio = Math.Min(cell * 1f / g.MeasureString("00", measureFont).Width, height * 1f / g.MeasureString("00", measureFont).Height);
+                    float fitRatio = Math.Min(cell / g.MeasureString("00", measureFont).Width, height / g.MeasureString("00", measureFont).Height);
                     using (var valueFont = new Font(font.FontFamily, Math.Min(font.Size, fitRatio), FontStyle.Bold, GraphicsUnit.Pixel)) {
                     float progress = (float)(now - changed[q]).TotalSeconds / .46f;
                     if (flipFrom[q] != null && progress >= 0 && progress < 1) {
@@ -118,18 +118,17 @@ internal class Clock : Form {
                 }
             }
             if (!Program.Portrait) { int pulse = now.Second % 2; float dotSize = Math.Max(3, cell * .055f); if (pulse == 0) for (int q = 0; q < v.Length - 1; q++) { float dotX = left + (q + 1) * cell + q * gap + gap / 2, dotY = top + height / 2; using (var dot = new SolidBrush(Dim(Program.Digits, 1))) { g.FillEllipse(dot, dotX - dotSize / 2, dotY - height * .13f - dotSize / 2, dotSize, dotSize); g.FillEllipse(dot, dotX - dotSize / 2, dotY + height * .13f - dotSize / 2, dotSize, dotSize); } } }
-            float y2 = top + totalHeight + Math.Max(14, sh * .025f);
-            if (showMeridiem) y2 += Math.Max(8, cell * .085f) * 1.7f;
+            float pos = top + totalHeight + Math.Max(14, sh * .025f);
+            if (showMeridiem) pos += Math.Max(8, cell * .085f) * 1.7f;
             using (var n = new Font("Segoe UI", dateSize, FontStyle.Regular, GraphicsUnit.Pixel))
             using (var text = new SolidBrush(Gray(170))) {
                 if (showMeridiem) {
-                    int lightIndex = v.Length - 1;
-                    float mx = left + (Program.Portrait ? 0 : lightIndex * (cell + gap)), lightY = top + (Program.Portrait ? lightIndex * (height + gap) : 0);
-                    float meridiemSize = Math.Max(8, cell * .085f) * textScale, meridiemY = lightY + height + Math.Max(3, cell * .025f);
+                    int lastColumn = v.Length - 1;
+                    float meridiemX = left + (Program.Portrait ? 0 : lastColumn * (cell + gap)), columnY = top + (Program.Portrait ? lastColumn * (height + gap) : 0);
+                    float meridiemSize = Math.Max(8, cell * .085f) * textScale, meridiemY = columnY + height + Math.Max(3, cell * .025f);
                     using (var meridiemFont = new Font("Arial", meridiemSize, FontStyle.Bold, GraphicsUnit.Pixel))
-                    using (var meridiemBrush = new SolidBrush(Gray(170))) g.DrawString(now.Hour < 12 ? "AM" : "PM", meridiemFont, meridiemBrush, new RectangleF(mx, meridiemY, cell, meridiemSize * 1.5f), fmt);
+                    using (var meridiemBrush = new SolidBrush(Gray(170))) g.DrawString(now.Hour < 12 ? "AM" : "PM", meridiemFont, meridiemBrush, new RectangleF(meridiemX, meridiemY, cell, meridiemSize * 1.5f), fmt);
                 }
-                float pos = y2;
                 if (Program.ShowDate) { g.DrawString(now.ToString("dddd, MMMM dd, yyyy").ToUpper(), n, text, new RectangleF(sw * .04f, pos, sw * .92f, dateSize * 1.8f), fmt); pos += dateSize * 2.1f; }
                 if (hasName) {
                     using (var nameFont = new Font("Segoe UI", nameSize, FontStyle.Regular, GraphicsUnit.Pixel))
