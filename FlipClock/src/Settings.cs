@@ -92,8 +92,7 @@ class Settings : Form
   AddColor(grid, 1, "Flip cards", () => Program.Cards, v => Program.Cards = v);
   AddColor(grid, 2, "Background", () => Program.Background, v => Program.Background = v);
   AddColor(grid, 3, "Name text", () => Program.NameColor, v => Program.NameColor = v);
-  Label colorTitle = new Label { Text = "COLOR OPTIONS", Font = new Font("Segoe UI", 10, FontStyle.Bold), ForeColor = Color.Silver, TextAlign = ContentAlignment.MiddleLeft };
-  AddFlow(right, colorTitle, 30);
+  AddFlow(right, new Label { Text = "COLOR OPTIONS", Font = new Font("Segoe UI", 10, FontStyle.Bold), ForeColor = Color.Silver, TextAlign = ContentAlignment.MiddleLeft }, 30);
   AddFlow(right, grid, 184);
 
   FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft, WrapContents = false, Padding = new Padding(0, 10, 8, 0), BackColor = BackColor };
