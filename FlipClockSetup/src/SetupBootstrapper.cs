@@ -27,8 +27,7 @@ internal static class SetupBootstrapper
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
         using (Graphics dg = Graphics.FromHwnd(IntPtr.Zero)) Scale = Math.Max(1f, dg.DpiX / 96f);
-        Form f = new Form();
-        try
+        using (Form f = new Form())
         {
         f.Text = "Flip Clock Setup";
         f.StartPosition = FormStartPosition.CenterScreen;
@@ -59,12 +58,11 @@ internal static class SetupBootstrapper
         f.Controls.AddRange(new Control[] { t, d, sn, r, lic, ln, nameBox, agree, install });
         f.AcceptButton = install;
         Application.Run(f);
-        } finally { if (f != null) f.Dispose(); }
+        }
     }
     private static void Show(IWin32Window owner, string title, string body)
     {
-        Form f = new Form();
-        try
+        using (Form f = new Form())
         {
         f.Text = title;
         f.StartPosition = FormStartPosition.CenterParent;
@@ -74,7 +72,7 @@ internal static class SetupBootstrapper
         x.Click += delegate { f.Close(); };
         f.Controls.Add(tx); f.Controls.Add(x);
         f.ShowDialog(owner);
-        } finally { if (f != null) f.Dispose(); }
+        }
     }
     private static void InstallFiles(string n)
     {
@@ -113,12 +111,12 @@ internal static class SetupBootstrapper
     {
         Type t = Type.GetTypeFromProgID("WScript.Shell");
         object sh = Activator.CreateInstance(t);
-        object s = t.InvokeMember("CreateShortcut", System.Reflection.BindingFlags.InvokeMethod, null, sh, new object[] { path });
+        object s = t.InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, sh, new object[] { path });
         Type st = s.GetType();
-        st.InvokeMember("TargetPath", System.Reflection.BindingFlags.SetProperty, null, s, new object[] { target });
-        st.InvokeMember("WorkingDirectory", System.Reflection.BindingFlags.SetProperty, null, s, new object[] { Dir });
-        st.InvokeMember("IconLocation", System.Reflection.BindingFlags.SetProperty, null, s, new object[] { Path.Combine(Dir, "Flip Clock.ico") });
-        st.InvokeMember("Save", System.Reflection.BindingFlags.InvokeMethod, null, s, null);
+        st.InvokeMember("TargetPath", BindingFlags.SetProperty, null, s, new object[] { target });
+        st.InvokeMember("WorkingDirectory", BindingFlags.SetProperty, null, s, new object[] { Dir });
+        st.InvokeMember("IconLocation", BindingFlags.SetProperty, null, s, new object[] { Path.Combine(Dir, "Flip Clock.ico") });
+        st.InvokeMember("Save", BindingFlags.InvokeMethod, null, s, null);
         Marshal.FinalReleaseComObject(s); Marshal.FinalReleaseComObject(sh);
     }
 }
@@ -139,10 +137,9 @@ class SweepLabel : Control
     {
         base.OnPaint(e);
         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
-        Font fnt = Font;
         using (GraphicsPath path = new GraphicsPath())
         {
-            path.AddString(Text, fnt.FontFamily, (int)fnt.Style, fnt.Size * DpiScale, new PointF(0f, 2f * DpiScale), StringFormat.GenericDefault);
+            path.AddString(Text, Font.FontFamily, (int)Font.Style, Font.Size * DpiScale, new PointF(0f, 2f * DpiScale), StringFormat.GenericDefault);
             using (SolidBrush gray = new SolidBrush(Color.FromArgb(148, 157, 169))) e.Graphics.FillPath(gray, path);
             GraphicsState state = e.Graphics.Save();
             e.Graphics.SetClip(path);
