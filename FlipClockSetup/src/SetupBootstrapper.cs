@@ -137,9 +137,10 @@ class SweepLabel : Control
     {
         base.OnPaint(e);
         e.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+        Font fnt = Font;
         using (GraphicsPath path = new GraphicsPath())
         {
-            path.AddString(Text, Font.FontFamily, (int)Font.Style, Font.Size * DpiScale, new PointF(0f, 2f * DpiScale), StringFormat.GenericDefault);
+            path.AddString(Text, fnt.FontFamily, (int)fnt.Style, fnt.Size * DpiScale, new PointF(0f, 2f * DpiScale), StringFormat.GenericDefault);
             using (SolidBrush gray = new SolidBrush(Color.FromArgb(148, 157, 169))) e.Graphics.FillPath(gray, path);
             GraphicsState state = e.Graphics.Save();
             e.Graphics.SetClip(path);
